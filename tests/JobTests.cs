@@ -20,7 +20,7 @@ public class JobTests : IDisposable
 
     public void Dispose() => plugin.SendMessage("OnDestroy");
 
-    private static string[] Prefixes() => Harmony.GetPatchInfo(sceneAwake)?.Prefixes.Select(patch => patch.owner).ToArray() ?? new string[0];
+    private static string[] Prefixes() => Harmony.GetPatchInfo(sceneAwake).Prefixes.Select(patch => patch.owner).ToArray();
 
     [Fact]
     public void PluginLoadTakesTheLockerFromTheBundleAndPatchesTheScene()
