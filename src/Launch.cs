@@ -42,7 +42,7 @@ namespace NorlaTia
         
 
         [HarmonyPatch(typeof(ZNetScene), "Awake")]
-        public static class ZNetScene_Awake_Path
+        public static class ZNetScene_Awake_Patch
         {
             /// <summary>
             /// As a prefix, this runs before the original ZNetScene.Awake body, so the prefab list
@@ -54,8 +54,8 @@ namespace NorlaTia
                 {
                     return;
                 }
-                GameObject hammarGO = __instance.m_prefabs.Find(x => x.name == "Hammer");
-                ItemDrop hamDrop = hammarGO.GetComponent<ItemDrop>();
+                GameObject hammerGO = __instance.m_prefabs.Find(x => x.name == "Hammer");
+                ItemDrop hamDrop = hammerGO.GetComponent<ItemDrop>();
                 PieceTable hammerTable = hamDrop.m_itemData.m_shared.m_buildPieces;
                 Piece ob = oreBasket.GetComponent<Piece>();
 
@@ -73,7 +73,7 @@ namespace NorlaTia
                 editPieceShader(oreBasket, existParent, false);
 
                 // Recipe: 30 Stone, 10 Wood and 20 LeatherScraps, each with m_recover set.
-                List<Piece.Requirement> resourses = new List<Piece.Requirement>();
+                List<Piece.Requirement> resources = new List<Piece.Requirement>();
                 Piece.Requirement res = new Piece.Requirement();
                 res.m_amount = 30;
                 res.m_recover = true;
@@ -87,11 +87,11 @@ namespace NorlaTia
                 res2.m_recover = true;
                 res2.m_resItem = __instance.m_prefabs.Find(x => x.name == "LeatherScraps").GetComponent<ItemDrop>();
                     
-                resourses.Add(res);
-                resourses.Add(res1);
-                resourses.Add(res2);
+                resources.Add(res);
+                resources.Add(res1);
+                resources.Add(res2);
 
-                ob.m_resources = resourses.ToArray();
+                ob.m_resources = resources.ToArray();
                 // Checked by name so a repeat run of this prefix does not list the locker twice in
                 // the hammer's table.
                 GameObject existing = hammerTable.m_pieces.Find(x => x.name == oreBasket.name);
