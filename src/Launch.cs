@@ -57,7 +57,7 @@ namespace NorlaTia
                 GameObject hammerGO = __instance.m_prefabs.Find(x => x.name == "Hammer");
                 ItemDrop hamDrop = hammerGO.GetComponent<ItemDrop>();
                 PieceTable hammerTable = hamDrop.m_itemData.m_shared.m_buildPieces;
-                Piece ob = oreBasket.GetComponent<Piece>();
+                Piece basketPiece = oreBasket.GetComponent<Piece>();
 
                 if (hammerTable==null)
                 {
@@ -66,11 +66,11 @@ namespace NorlaTia
                 
                 // The locker needs the workbench as its crafting station, found by name in the
                 // hammer's own piece table.
-                ob.m_craftingStation = hammerTable.m_pieces.Find(x => x.name == "piece_workbench").GetComponent<CraftingStation>();
+                basketPiece.m_craftingStation = hammerTable.m_pieces.Find(x => x.name == "piece_workbench").GetComponent<CraftingStation>();
 
-                GameObject existParent = __instance.m_prefabs.Find(x => x.name == "stone_stair");
+                GameObject stoneStair = __instance.m_prefabs.Find(x => x.name == "stone_stair");
                 // Borrows the stone_stair shader while keeping each renderer's own texture.
-                editPieceShader(oreBasket, existParent, false);
+                editPieceShader(oreBasket, stoneStair, false);
 
                 // Recipe: 30 Stone, 10 Wood and 20 LeatherScraps, each with m_recover set.
                 List<Piece.Requirement> resources = new List<Piece.Requirement>();
@@ -91,7 +91,7 @@ namespace NorlaTia
                 resources.Add(res1);
                 resources.Add(res2);
 
-                ob.m_resources = resources.ToArray();
+                basketPiece.m_resources = resources.ToArray();
                 // Checked by name so a repeat run of this prefix does not list the locker twice in
                 // the hammer's table.
                 GameObject existing = hammerTable.m_pieces.Find(x => x.name == oreBasket.name);

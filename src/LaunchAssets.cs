@@ -39,8 +39,8 @@ namespace NorlaTia
         {
             // Expects original to have the child path New/stair1 with a Renderer, or this throws.
             Transform tr = original.transform.Find("New");
-            Renderer rendo = tr.Find("stair1").GetComponent<Renderer>();
-            Shader sh = rendo.material.shader;
+            Renderer stairRenderer = tr.Find("stair1").GetComponent<Renderer>();
+            Shader sh = stairRenderer.material.shader;
             if (!isSpecific)
             {
                 // Includes inactive children, so hidden shelf items get the shader too.
@@ -63,7 +63,7 @@ namespace NorlaTia
                     Texture texture = rn.material.mainTexture;
                     // Copies every property of the source material, then restores the texture it
                     // overwrote.
-                    rn.material.CopyPropertiesFromMaterial(rendo.material);
+                    rn.material.CopyPropertiesFromMaterial(stairRenderer.material);
                     rn.material.mainTexture = texture;
                 }
             }
