@@ -13,7 +13,7 @@ namespace NorlaTia
         /// Indexed by slot position; the item count must stay within both 24 and shelfSlots.Count,
         /// or indexing throws.
         /// </summary>
-        public GameObject[] activePotions = new GameObject[24];
+        public GameObject[] activeItems = new GameObject[24];
         private float currentWeight = 0;
 
         void Start()
@@ -68,12 +68,12 @@ namespace NorlaTia
                     List<ItemDrop.ItemData> items = new List<ItemDrop.ItemData>();
                     items = inventory.GetAllItems();
                     int count = items.Count();
-                    for (int i = 0; i < activePotions.Length; i++)
+                    for (int i = 0; i < activeItems.Length; i++)
                     {
-                        if (activePotions[i] != null)
+                        if (activeItems[i] != null)
                         {
-                            activePotions[i].SetActive(false);
-                            activePotions[i] = null;
+                            activeItems[i].SetActive(false);
+                            activeItems[i] = null;
                         }
                     }
                     // Items fill slots in reverse: with 3 items, the first goes to slot 2 and the
@@ -98,27 +98,27 @@ namespace NorlaTia
         /// </summary>
         private void checkSlot(GameObject slot, string name, int index)
         {
-            if (activePotions[index] != null && activePotions[index].name == name)
+            if (activeItems[index] != null && activeItems[index].name == name)
             {
                 return;
             }
             Transform found = slot.transform.Find(name);
             if (found == null)
             {
-                if (activePotions[index] != null)
+                if (activeItems[index] != null)
                 {
-                    activePotions[index].SetActive(false);
-                    activePotions[index] = null;
+                    activeItems[index].SetActive(false);
+                    activeItems[index] = null;
                 }
             }
             else
             {
-                if (activePotions[index] != null)
+                if (activeItems[index] != null)
                 {
-                    activePotions[index].SetActive(false);
+                    activeItems[index].SetActive(false);
                 }
-                activePotions[index] = found.gameObject;
-                activePotions[index].SetActive(true);
+                activeItems[index] = found.gameObject;
+                activeItems[index].SetActive(true);
             }
         }
 
