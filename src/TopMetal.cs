@@ -65,9 +65,8 @@ namespace NorlaTia
             {
                 if (compareWeight())
                 {
-                    List<ItemDrop.ItemData> items = new List<ItemDrop.ItemData>();
-                    items = inventory.GetAllItems();
-                    int count = items.Count();
+                    List<ItemDrop.ItemData> items = inventory.GetAllItems();
+                    int count = items.Count;
                     for (int i = 0; i < activeItems.Length; i++)
                     {
                         if (activeItems[i] != null)
@@ -84,7 +83,7 @@ namespace NorlaTia
                         foreach (ItemDrop.ItemData item in items)
                         {
                             int index = count - offset;
-                            checkSlot(shelfSlots[count - offset], item.m_dropPrefab.name, index);
+                            checkSlot(shelfSlots[index], item.m_dropPrefab.name, index);
                             offset++;
                         }
                     }
